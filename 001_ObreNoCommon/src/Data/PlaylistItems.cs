@@ -1,0 +1,17 @@
+using System.IO.IsolatedStorage;
+using ObreNo.Common.Controls;
+using System.Windows;
+
+namespace ObreNo.Common.Data
+{
+    /// <summary>
+    /// Marker type naming the storage folder of the playlist index.
+    /// </summary>
+    public class PlaylistItems
+    {
+        public PlaylistItems()
+        {
+        }
+
+    }
+}

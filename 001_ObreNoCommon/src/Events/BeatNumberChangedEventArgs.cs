@@ -18,6 +18,10 @@ namespace ObreNo.Common.Events
 		#endregion EventArgs Data Members
 
 		#region Constructors
+		public BeatNumberChangedEventArgs()
+		{
+		}
+
 		public BeatNumberChangedEventArgs(int beatNumber, string beatSymbol)
 		{
 

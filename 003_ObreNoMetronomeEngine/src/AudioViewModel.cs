@@ -418,8 +418,8 @@ namespace ObreNo.MetronomeEngine
         #region ViewModels
 
         /// <summary>
-        /// Order matters. Subdivisions must be set before NoteOn, because the beat event that
-        /// NoteOn raises looks up the subdivision label table.
+        /// Order matters. Subdivisions must be set before the synth plays, because the beat event
+        /// that each buffer raises looks up the subdivision label table.
         /// </summary>
         public AudioViewModel()
         {
@@ -436,7 +436,7 @@ namespace ObreNo.MetronomeEngine
             m_synth.FadeInDuration = 0;
             m_synth.FadeOutDuration = 0;
 
-            // Subscribed before the first NoteOn so that even the first note drives the beat
+            // Subscribed before the synth first plays so that every buffer drives the beat
             // display.
             m_synth.OnBeatNumberChanged += OnBeatNumberChanged;
             
@@ -496,7 +496,7 @@ namespace ObreNo.MetronomeEngine
         }
 
         /// <summary>
-        /// Runs for each note the synth starts. Downbeat: 33 with accent, otherwise 22. "&amp;"
+        /// Runs for each buffer the synth generates. Downbeat: 33 with accent, otherwise 22. "&amp;"
         /// gives 9, "a" gives 5, "e" gives 0, and anything else gives 22.
         /// </summary>
         private void OnBeatNumberChanged(object sender, BeatNumberChangedEventArgs e)

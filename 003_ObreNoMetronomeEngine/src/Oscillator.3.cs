@@ -16,7 +16,7 @@ namespace ObreNo.MetronomeEngine
                 retVal += (float)Math.Sin(i * 2 * Math.PI * frequency * time);
             }
 
-            retVal *= 1 / 2 * 1.5f;
+            retVal *= 1f / 2 * 1.5f;
 
             return retVal;
         }

@@ -6,7 +6,7 @@ namespace ObreNo.MetronomeEngine
 {
     /// <summary>
     /// Renders metronome clicks from one Voice into a DynamicSoundEffectInstance and raises a beat
-    /// event each time a note starts.
+    /// event for each buffer it generates.
     /// </summary>
     public class Synth
     {
@@ -87,13 +87,14 @@ namespace ObreNo.MetronomeEngine
                 if (effect != null)
                 {
                     float volume = effect.Volume;
-                    if (IsRunning)
+                    bool isRunning = IsRunning;
+                    if (isRunning)
                         effect.Pause();
 
                     if (volume != value)
                         effect.Volume = m_volume;
 
-                    if (IsRunning)
+                    if (isRunning)
                         effect.Resume();
                 }
             }
@@ -105,7 +106,7 @@ namespace ObreNo.MetronomeEngine
         {
             get
             {
-                return false;
+                return effect != null && effect.State == SoundState.Playing;
             }
             // Only drives the effect: it plays it if not already playing, and pauses it unless
             // stopped. With no effect, nothing happens.
@@ -158,8 +159,8 @@ namespace ObreNo.MetronomeEngine
         public OscillatorDelegate Oscillator { get; set; }
 
         /// <summary>
-        /// Fills the frequency table for notes -127..127. frameSamples is 9600, which makes a
-        /// 960000-byte output buffer and a working buffer of 1920000 floats.
+        /// Fills the frequency table for notes -127..127. The buffers are sized when the synth
+        /// plays.
         /// </summary>
         public Synth(int beatsPerMeasure, double tempo)
         {
@@ -171,19 +172,14 @@ namespace ObreNo.MetronomeEngine
             }
 
             this.Oscillator = MetronomeEngine.Oscillator.Triangle;
-
-            m_bufferDuration = 100;
-            int frameSamples = (int)(96000 / 10);
-            buffer = new byte[frameSamples * m_bufferDuration];
-            workingBuffer = new float[1, 2 * frameSamples * m_bufferDuration];
+            this.voice = new Voice(this);
 
             Subdivisions = 1;
             Tempo = tempo;
         }
 
         /// <summary>
-        /// Beat 0 marks the start of a measure. The event is raised before the voice starts, at a
-        /// fixed volume of 0.85.
+        /// Beat 0 marks the start of a measure. The voice leaves the synth's volume alone.
         /// </summary>
         private void StartBeat(int beatNote)
         {
@@ -191,9 +187,8 @@ namespace ObreNo.MetronomeEngine
             {
                 measureEnvelopeFrequency = 0.0f;
             }
-            RaiseOnBeatNumberChanged();
 
-            voice.Start(NoteToFrequency(beatNote), 0.85f);
+            voice.Start(NoteToFrequency(beatNote));
         }
 
         public void Pause()
@@ -218,15 +213,19 @@ namespace ObreNo.MetronomeEngine
         }
 
         /// <summary>
-        /// Each Play resets state and creates a new 96 kHz mono effect.
+        /// Each Play resets state and creates a new 11025 Hz mono effect, at the synth's volume.
+        /// One buffer is one tick of 60 / (Tempo x Subdivisions) seconds.
         /// </summary>
         public void Play()
         {
             Reset();
 
-            this.IsRunning = true;
+            int frameSamples = (int)(11025 * 60 / (Tempo * Subdivisions));
+            buffer = new byte[frameSamples * 2];
+            workingBuffer = new float[1, frameSamples];
 
-            var effect = new DynamicSoundEffectInstance(96000, AudioChannels.Mono);
+            var effect = new DynamicSoundEffectInstance(11025, AudioChannels.Mono);
+            effect.Volume = m_volume;
             this.effect = effect;
 
             effect.BufferNeeded += delegate(object sender, EventArgs ee)
@@ -244,6 +243,7 @@ namespace ObreNo.MetronomeEngine
             };
 
             GenerateBuffer(buffer);
+            effect.SubmitBuffer(buffer);
             GenerateBuffer(buffer);
             effect.SubmitBuffer(buffer);
             effect.Play();
@@ -263,9 +263,14 @@ namespace ObreNo.MetronomeEngine
             return noteFrequencies[note + 127];
         }
 
-        int m_bufferDuration;
+        /// <summary>
+        /// Each buffer raises the beat event once, whose handler picks the next note; the voice
+        /// then writes its click at the start of the buffer.
+        /// </summary>
         private void GenerateBuffer(byte[] buffer)
         {
+            RaiseOnBeatNumberChanged();
+
             // Locks on the same object as NoteOff, so voice.Stop cannot run while a buffer is
             // being filled.
             lock (this)
@@ -279,7 +284,7 @@ namespace ObreNo.MetronomeEngine
         }
 
         private float[] noteFrequencies = new float[255];
-        private bool[] noteIsKeyDown = new bool[128];
+        private bool[] noteIsKeyDown = new bool[255];
         byte[] buffer;
         float[,] workingBuffer;
 
@@ -317,7 +322,7 @@ namespace ObreNo.MetronomeEngine
         {
             if (OnBeatNumberChanged != null)
             {
-                // The counter rises with every note and wraps through 1..BreakdownSubdivisions;
+                // The counter rises with every buffer and wraps through 1..BreakdownSubdivisions;
                 // with 4, beats run 1,2,3,4,1.
                 OnBeatNumberChanged(this, new BeatNumberChangedEventArgs { BeatNumber = (beat++) % BreakdownSubdivisions + 1 });
             }

@@ -147,7 +147,7 @@ namespace ObreNo.Common.Data
 			return DictionaryToXml(values);
 		}
 		/// <summary>
-		/// Keys and values are written as is, without escaping, and a null value becomes an empty
+		/// Keys and values are escaped as XML attributes, and a null value becomes an empty
 		/// attribute.
 		/// </summary>
 		public static string DictionaryToXml(Dictionary<string, object> values)
@@ -155,7 +155,7 @@ namespace ObreNo.Common.Data
 			StringBuilder output = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><data>");
 			foreach (var kvp in values)
 			{
-				output.Append(string.Format("<add key=\"{0}\" value=\"{1}\"/>", kvp.Key, kvp.Value));
+				output.Append(string.Format("<add {0} {1}/>", new XAttribute("key", kvp.Key), new XAttribute("value", Convert.ToString(kvp.Value))));
 			}
 			output.Append("</data>");
 			return output.ToString();

@@ -227,7 +227,7 @@ namespace ObreNo.Controller {
 
             m_transientDialog = new TimeSignatureDialog();
             m_transientDialog.DialogDismissed += new EventHandler<TimeSignatureEventArgs>(OnDialogDismissed);
-            m_transientDialog.OnShowTransientUI(true, ViewModel.BreakdownNotes, ViewModel.BeatNote, ViewModel.BreakdownSubdivisions, Orientation, ViewModel.IsRunning, m_isTimeSignature);
+            m_transientDialog.OnShowTransientUI(true, ViewModel.BeatsPerMeasure, ViewModel.BeatNote, ViewModel.Subdivisions, Orientation, ViewModel.IsRunning, m_isTimeSignature);
         }
 
         /// <summary>

@@ -39,8 +39,7 @@ namespace ObreNo.MetronomeEngine
 
         /// <summary>
         /// Even beat counts keep the subdivision count; odd counts turn each pair into three. With
-        /// 5 beats, 4 subdivisions give 6 and 3 give 4. This value is the modulus of the beat
-        /// counter, so it must not be 0.
+        /// 5 beats, 4 subdivisions give 6 and 3 give 4.
         /// </summary>
         public int BreakdownSubdivisions 
         { 
@@ -322,9 +321,9 @@ namespace ObreNo.MetronomeEngine
         {
             if (OnBeatNumberChanged != null)
             {
-                // The counter rises with every buffer and wraps through 1..BreakdownSubdivisions;
-                // with 4, beats run 1,2,3,4,1.
-                OnBeatNumberChanged(this, new BeatNumberChangedEventArgs { BeatNumber = (beat++) % BreakdownSubdivisions + 1 });
+                // The counter rises with every buffer and wraps through the measure's ticks,
+                // 1..BeatsPerMeasure * Subdivisions; 4/4 with 2 subdivisions runs 1..8,1.
+                OnBeatNumberChanged(this, new BeatNumberChangedEventArgs { BeatNumber = (beat++) % (BeatsPerMeasure * Subdivisions) + 1 });
             }
         }
 

@@ -100,13 +100,13 @@ namespace ObreNo.Tests
         {
             m_model.Subdivisions = 4;
 
-            var beats = Record(12);
+            var beats = Record(32);
 
             int start = beats.FindIndex(b => b.Key == "1");
-            var labels = beats.GetRange(start, 8).ConvertAll(b => b.Key);
-            var notes = beats.GetRange(start, 8).ConvertAll(b => b.Value);
-            Assert.Equal(new[] { "1", "e", "&", "a", "1", "e", "&", "a" }, labels);
-            Assert.Equal(new[] { 33, 0, 9, 5, 33, 0, 9, 5 }, notes);
+            var labels = beats.GetRange(start, 17).ConvertAll(b => b.Key);
+            var notes = beats.GetRange(start, 17).ConvertAll(b => b.Value);
+            Assert.Equal("1 e & a 2 e & a 3 e & a 4 e & a 1".Split(' '), labels);
+            Assert.Equal(new[] { 33, 0, 9, 5, 22, 0, 9, 5, 22, 0, 9, 5, 22, 0, 9, 5, 33 }, notes);
         }
 
         [Fact]
@@ -219,6 +219,30 @@ namespace ObreNo.Tests
             m_model.Subdivisions = 4;
             Assert.True(m_model.IsCompoundTimeSignature);
             Assert.Equal(new[] { "1", "2", "3" }, Labels(3));
+
+            // The counter runs through the whole measure before it wraps.
+            m_model.BeatsPerMeasure = 3;
+            m_model.Subdivisions = 1;
+            Assert.Equal("1 2 3 1", Count(4));
+            m_model.Subdivisions = 2;
+            Assert.Equal("1 & 2 & 3 & 1", Count(7));
+        }
+
+        /// <summary>
+        /// Rewinds the synth and raises its beat event as each generated buffer does.
+        /// </summary>
+        private string Count(int ticks)
+        {
+            var synth = (Synth)Field(m_model, "m_synth");
+            var raise = typeof(Synth).GetMethod("RaiseOnBeatNumberChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+            synth.Reset();
+            var labels = new string[ticks];
+            for (int i = 0; i < ticks; i++)
+            {
+                raise.Invoke(synth, null);
+                labels[i] = m_model.BeatCountDisplay;
+            }
+            return string.Join(" ", labels);
         }
 
         private string[] Labels(int count)

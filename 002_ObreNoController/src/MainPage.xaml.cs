@@ -27,6 +27,8 @@ namespace ObreNo.Controller
             if (PhoneUtilities.IsTrial)
                 PhoneUtilities.StartTrialModeTimer();
 
+            // A preset sets IsRunning too, so the button follows the view model, not its own click.
+            AudioViewModel.Instance.PropertyChanged += (sender, e) => { if (e.PropertyName == "IsRunning") UpdatePlayButton(); };
             UpdatePlayButton();
         }
 
@@ -53,7 +55,6 @@ namespace ObreNo.Controller
         private void PlayButton_Click(object sender, EventArgs e)
         {
             AudioViewModel.Instance.IsRunning = !AudioViewModel.Instance.IsRunning;
-            UpdatePlayButton();
         }
 
         /// <summary>

@@ -89,7 +89,8 @@ namespace ObreNo.Tests
             Assert.Equal("x", new DoubleConverter().Convert("x", null, null, culture));
             Assert.Equal(Math.Log(100), new LogConverter().Convert(100d, null, null, culture));
             Assert.Equal(100d, (double)new LogConverter().ConvertBack(Math.Log(100), null, null, culture), 6);
-            Assert.Equal(5d, new LogDisplayConverter().Convert(100d, null, null, culture));
+            Assert.Equal(100d, new LogDisplayConverter().Convert(new LogConverter().Convert(100d, null, null, culture), null, null, culture));
+            Assert.Equal(Math.Log(100), new LogDisplayConverter().ConvertBack(100d, null, null, culture));
 
             var notation = new MusicNotationConverter();
             Assert.Equal(new object[] { "q", "e", "T", "s", "7", 2.5 },

@@ -119,8 +119,8 @@ namespace ObreNo.Common.Controls
             var indicator = d as BeatIndicator;
             if (indicator != null)
             {
-                // NewValue can be null if the property is set to null, which makes ToString throw.
-                indicator.DisplayIndicator.Text = e.NewValue.ToString();
+                // A null value is shown as an empty string.
+                indicator.DisplayIndicator.Text = Convert.ToString(e.NewValue);
             }
         }
 

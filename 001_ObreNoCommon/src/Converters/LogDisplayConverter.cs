@@ -11,18 +11,18 @@ namespace ObreNo.Common.Converters
 	{
 		#region IValueConverter Members
 		/// <summary>
-		/// Maps the slider's value to its natural log, rounded to a whole number, for display; e.g.
-		/// 100 gives 4.6, shown as 5. Value must be a boxed double.
+		/// Maps the slider's log value back to the friendly value, rounded to a whole number, for
+		/// display; e.g. 4.605, the log of 100, is shown as 100. Value must be a boxed double.
 		/// </summary>
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			double res = Math.Log((double)value);
+			double res = Math.Exp((double)value);
 			return Math.Round(res, 0);
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			return Math.Exp((double)value); ;
+			return Math.Log((double)value); ;
 		}
 		#endregion
 	}

@@ -12,8 +12,9 @@ namespace ObreNo.Common.Data
 
         /// <summary>
         /// Returns the playlist index, key to display name. The default entry is added and its
-        /// settings written before stored items are read. Read failures are swallowed; a missing or
-        /// empty index is replaced by an empty document and written back.
+        /// settings written before stored items are read. A failed read is swallowed and gives no
+        /// stored items, leaving the stored index as it is; a missing or empty index is replaced by
+        /// an empty document and written back.
         /// </summary>
         public static Dictionary<string, object> Load(Dictionary<string, object> defaults)
         {
@@ -26,7 +27,7 @@ namespace ObreNo.Common.Data
             try {
                 xml = FileManager.GetFile<PlaylistItems>(new Guid(playlistKey));
             }
-            catch(Exception) {}
+            catch(Exception) { xml = EMPTY_XML; }
 
             if (string.IsNullOrEmpty(xml))
             {

@@ -176,7 +176,7 @@ namespace ObreNo.Common.Data
 			XElement element = new XElement("data");
 			foreach (var kvp in dict)
 			{
-				element.Add(new XElement("add", new XAttribute("key", kvp.Key), new XAttribute("value", kvp.Value)));
+				element.Add(new XElement("add", new XAttribute("key", kvp.Key), new XAttribute("value", kvp.Value ?? string.Empty)));
 			}
 			document.Add(element);
 			return document;
@@ -192,7 +192,7 @@ namespace ObreNo.Common.Data
 		{
 			XDocument document = new XDocument(new XDeclaration("1.0", "UTF-8", "yes"));
 			XElement element = new XElement("data");
-			element.Add(new XElement("add", new XAttribute("key", item.Key), new XAttribute("value", item.Value)));
+			element.Add(new XElement("add", new XAttribute("key", item.Key), new XAttribute("value", item.Value ?? string.Empty)));
 			document.Add(element);
 			return document.ToString(SaveOptions.DisableFormatting);
 		}

@@ -36,7 +36,7 @@ namespace ObreNo.MetronomeEngine
         /// </summary>
         private int m_currentNote = 22;
 
-        private float m_volumeValue = 1f;
+        private float m_volumeValue = 100f;
     
         /// <summary>
         /// Length of the subdivision label table. A positive "TotalBeats" app setting replaces this

@@ -11,7 +11,7 @@ namespace ObreNo.MetronomeEngine
         /// </summary>
         public static float QuaterTempo(float frequency, float time)
         {
-            return (float)(-(2 / Math.PI) * Math.Sin(1 / 5 * Math.PI * frequency * time));
+            return (float)(-(2 / Math.PI) * Math.Sin(1.0 / 5 * Math.PI * frequency * time));
         }
     }
 }

@@ -33,7 +33,10 @@ namespace ObreNo.MetronomeEngine
             try
             {
                 System.Windows.Resources.StreamResourceInfo info = System.Windows.Application.GetResourceStream(new Uri(SoundFilePath, UriKind.Relative));
-                Sound = SoundEffect.FromStream(info.Stream);
+                using (System.IO.Stream stream = info.Stream)
+                {
+                    Sound = SoundEffect.FromStream(stream);
+                }
             }
             catch
             {

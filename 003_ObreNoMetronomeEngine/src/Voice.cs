@@ -64,7 +64,7 @@ namespace ObreNo.MetronomeEngine
 
         /// <summary>
         /// With no fade-out the voice goes silent at once. Otherwise it enters Release, with a
-        /// counter scaled by how far the fade-in had got.
+        /// counter scaled by how far the fade-in had got, and dies when the fade-out ends.
         /// </summary>
         public void Stop()
         {
@@ -84,15 +84,37 @@ namespace ObreNo.MetronomeEngine
         {
             if (IsAlive)
             {
-                // Always 780 samples per call, so the working buffer needs at least 780 frames.
-                // Frames past that keep the cleared value.
+                // Up to 780 samples per call, so the working buffer needs at least 780 frames.
+                // Frames past the last written keep the cleared value.
                 const int bufferSize = 780;
 
                 for (int i = 0; i < bufferSize; ++i)
                 {
                     float value = m_synth.Oscillator(m_frequency, m_time);
 
-                    workingBuffer[0, i] = value;
+                    // Attack rises from 0 to 1 over FadeInDuration samples; Release falls to 0 over
+                    // FadeOutDuration samples.
+                    if (m_state == VoiceState.Attack)
+                    {
+                        m_fadeMultiplier = (float)m_fadeCounter++ / m_synth.FadeInDuration;
+                        if (m_fadeCounter >= m_synth.FadeInDuration)
+                            m_state = VoiceState.Sustain;
+                    }
+                    else if (m_state == VoiceState.Release)
+                    {
+                        m_fadeMultiplier = 1f - (float)m_fadeCounter++ / m_synth.FadeOutDuration;
+                        if (m_fadeCounter >= m_synth.FadeOutDuration)
+                        {
+                            IsAlive = false;
+                            break;
+                        }
+                    }
+                    else
+                    {
+                        m_fadeMultiplier = 1f;
+                    }
+
+                    workingBuffer[0, i] = value * m_fadeMultiplier;
 
                     // Time advances 1/11025 s per sample whatever the effect's rate. 780 samples
                     // cover about 0.071 s of waveform.

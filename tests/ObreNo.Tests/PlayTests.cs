@@ -195,6 +195,39 @@ namespace ObreNo.Tests
         }
 
         [Fact]
+        public void AVoiceFadesInAndAReleasedVoiceFadesOutAndDies()
+        {
+            var synth = new Synth(4, 120) { FadeInDuration = 780, FadeOutDuration = 780 };
+            var voice = new Voice(synth);
+            var buffer = new float[1, 780];
+
+            voice.Start(SoundHelper.NoteToFrequency(22));
+            voice.Process(buffer);
+            Assert.Equal(0f, buffer[0, 0]);
+            Assert.NotEqual(0f, buffer[0, 779]);
+
+            voice.Stop();
+            Array.Clear(buffer);
+            voice.Process(buffer);
+            Assert.False(voice.IsAlive);
+            Assert.NotEqual(0f, buffer[0, 0]);
+            Assert.InRange(buffer[0, 778], -0.01f, 0.01f);
+        }
+
+        [Fact]
+        public void TheQuarterTempoWaveAndTheLowpassFilterShapeTheSamples()
+        {
+            Assert.Equal(-2 / Math.PI, Oscillator.QuaterTempo(2.5f, 1f), 5);
+
+            var buffer = new float[1, 3] { { 1f, 1f, 1f } };
+            float last = 0f;
+            Oscillator.LowpassFilter(buffer, ref last);
+            Assert.Equal(0.01f, buffer[0, 0], 5);
+            Assert.True(buffer[0, 0] < buffer[0, 1] && buffer[0, 1] < buffer[0, 2]);
+            Assert.Equal(buffer[0, 2], last);
+        }
+
+        [Fact]
         public void TheMeterRulesFollowBeatsAndSubdivisions()
         {
             m_model.BeatsPerMeasure = 5;

@@ -16,8 +16,8 @@ namespace ObreNo.Controller
     public partial class PlaylistView : UserControl
     {
         /// <summary>
-        /// Set by Add and only read when the orientation changes, so a dialog that has already
-        /// closed is dismissed again on the next rotation.
+        /// Set by Add and only read when the orientation changes, which dismisses it while it
+        /// shows.
         /// </summary>
         PlaylistEditDialog m_transientDialog;
         #region Properties
@@ -30,7 +30,7 @@ namespace ObreNo.Controller
             set
             {
                 m_orientation = value;
-                if (m_transientDialog != null)
+                if (m_transientDialog != null && m_transientDialog.IsShowing)
                 {
                     m_transientDialog.Dismiss();
                     if (DialogShowing != null)
@@ -58,6 +58,10 @@ namespace ObreNo.Controller
         }
         private void PlaylistView_Loaded(object sender, RoutedEventArgs e)
         {
+            // A repeated load detaches the handlers first, so the restore below does not reach
+            // them and they are not attached twice.
+            PlaylistPicker.SelectionChanged -= Playlist_SelectionChanged;
+            PlaylistPicker.Tap -= PlaylistPicker_Tap;
             // The item source is replaced before the saved selection is restored, so the list the
             // selection is matched against is the fresh one.
             PlaylistPicker.ItemsSource = PlaylistManager.Load(ViewModel.SettingValues.GetDefaults());

@@ -27,7 +27,7 @@ namespace ObreNo.Controller {
             set
             {
                 m_orientation = value;
-                if (m_transientDialog != null)
+                if (m_transientDialog != null && m_transientDialog.IsShowing)
                 {
                     m_transientDialog.Dismiss();
                     if (DialogShowing != null)
@@ -170,6 +170,10 @@ namespace ObreNo.Controller {
         }
         void SettingsView_Loaded(object sender, RoutedEventArgs e)
         {
+            // A repeated load detaches the handlers first, so the restore below does not reach
+            // them and they are not attached twice.
+            SoundPicker.SelectionChanged -= SoundPicker_SelectionChanged;
+            ViewModel.NotifyView -= ViewModel_NotifyView;
             // Loads the presets here as well, so preset data exists even if the playlist view has
             // not loaded yet.
             PlaylistManager.Load(ViewModel.SettingValues.GetDefaults());

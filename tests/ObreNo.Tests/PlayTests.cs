@@ -217,7 +217,7 @@ namespace ObreNo.Tests
         [Fact]
         public void TheQuarterTempoWaveAndTheLowpassFilterShapeTheSamples()
         {
-            Assert.Equal(-2 / Math.PI, Oscillator.QuaterTempo(2.5f, 1f), 5);
+            Assert.Equal(-2 / Math.PI, Oscillator.QuarterTempo(2.5f, 1f), 5);
 
             var buffer = new float[1, 3] { { 1f, 1f, 1f } };
             float last = 0f;

@@ -28,7 +28,7 @@ namespace ObreNo.Common.Data
         /// <summary>
         /// Saves an entity to the Silverlight for Windows Phone Isolated Storage
         /// </summary>
-        /// <param name="entityId">sp_globalID to use as the file name</param>
+        /// <param name="entityId">The Guid to use as the file name</param>
         /// <param name="serializedObject">The data (Serialized String) to store</param>
         public static void Save(Type type, Guid entityId, string serializedObject)
         {
@@ -37,7 +37,7 @@ namespace ObreNo.Common.Data
                 using (var store = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     // Base folder first, then the type folder inside it.
-                    CreateBaseDirectoryIsNotExists(store);
+                    CreateBaseDirectoryIfNotExists(store);
                     string typeDirectory = Path.Combine(playlistDirectory, GetDirectoryPath(type));
                     CreateTypeDirectoryIfNotExists(store, typeDirectory);
 
@@ -64,7 +64,7 @@ namespace ObreNo.Common.Data
         /// <summary>
         /// Delete an entity from the Silverlight for Windows Phone Isolated Storage
         /// </summary>
-        /// <param name="entityId">sp_globalID to use as the file name</param>
+        /// <param name="entityId">The Guid to use as the file name</param>
         public static void Delete(Type type, Guid entityId)
         {
             // Throws InvalidOperationException if either folder is missing; a missing file inside
@@ -73,7 +73,7 @@ namespace ObreNo.Common.Data
             {
                 using (var store = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    AssertRapidDatabaseExists(store);
+                    AssertBaseDirectoryExists(store);
                     string typeDirectory = Path.Combine(playlistDirectory, GetDirectoryPath(type));
                     AssertTypeDirectoryExists(type, store, typeDirectory);
 
@@ -186,7 +186,7 @@ namespace ObreNo.Common.Data
         {
             // The full name includes the namespace, for example
             // ObreNo.Common.Data.PlaylistSetting, so each marker class gets its own folder.
-            return string.Format("{0}", type.FullName);
+            return type.FullName;
         }
 
         /// <summary>
@@ -197,14 +197,14 @@ namespace ObreNo.Common.Data
         private static string GetFileName(Guid entityId)
         {
             // Must match the naming in Save and Delete.
-            return string.Format("{0}.dat", entityId.ToString());
+            return string.Concat(entityId.ToString(), fileExtension);
         }
 
         /// <summary>
         /// Asserts that the base directory is created
         /// </summary>
-        /// <param name="store">Assert</param>
-        private static void AssertRapidDatabaseExists(IsolatedStorageFile store)
+        /// <param name="store">The store to check</param>
+        private static void AssertBaseDirectoryExists(IsolatedStorageFile store)
         {
             if (!store.DirectoryExists(playlistDirectory))
             {
@@ -239,7 +239,7 @@ namespace ObreNo.Common.Data
         /// <summary>
         /// Verifies that the base directory does not exist and creates it if it does not
         /// </summary>
-        private static void CreateBaseDirectoryIsNotExists(IsolatedStorageFile store)
+        private static void CreateBaseDirectoryIfNotExists(IsolatedStorageFile store)
         {
             if (!store.DirectoryExists(playlistDirectory))
             {

@@ -68,13 +68,13 @@ namespace ObreNo.Controller
 
             if (PlaylistPicker.SelectedItem != null)
             {
-                KeyValuePair<string, object> lsp = (KeyValuePair<string, object>)PlaylistPicker.SelectedItem;
-                KeyValuePair<string, object> selectedstlp = PlaylistManager.GetSelectedItem();
+                KeyValuePair<string, object> selectedItem = (KeyValuePair<string, object>)PlaylistPicker.SelectedItem;
+                KeyValuePair<string, object> savedItem = PlaylistManager.GetSelectedItem();
                 // An empty key means nothing was saved, so the picker keeps whatever the new
                 // source selected.
-                if (!string.IsNullOrEmpty(selectedstlp.Key) && lsp.Key != selectedstlp.Key)
+                if (!string.IsNullOrEmpty(savedItem.Key) && selectedItem.Key != savedItem.Key)
                 {
-                    PlaylistPicker.SelectedItem = selectedstlp;
+                    PlaylistPicker.SelectedItem = savedItem;
                 }
             }
             // Handlers are attached only after the saved selection has been restored, so that
@@ -97,9 +97,9 @@ namespace ObreNo.Controller
         {
             if (PlaylistPicker.SelectedItem == null)
                 return;
-            KeyValuePair<string, object> lsp = (KeyValuePair<string, object>)PlaylistPicker.SelectedItem;
-            PlaylistManager.SaveSelectedItem(lsp);
-            Dictionary<string, object> setting = PlaylistManager.GetSettings(lsp.Key);
+            KeyValuePair<string, object> selectedItem = (KeyValuePair<string, object>)PlaylistPicker.SelectedItem;
+            PlaylistManager.SaveSelectedItem(selectedItem);
+            Dictionary<string, object> setting = PlaylistManager.GetSettings(selectedItem.Key);
             ViewModel.ChangeSettings(setting);
         }
         /// <summary>

@@ -181,11 +181,11 @@ namespace ObreNo.Controller {
 
             if (SoundPicker.SelectedItem != null)
             {
-                KeyValuePair<string, object> lsp = (KeyValuePair<string, object>)SoundPicker.SelectedItem;
-                KeyValuePair<string, object> selectedstlp = SettingsManager.GetSelectedOscillator();
-                if (!string.IsNullOrEmpty(selectedstlp.Key) && lsp.Key != selectedstlp.Key)
+                KeyValuePair<string, object> selectedItem = (KeyValuePair<string, object>)SoundPicker.SelectedItem;
+                KeyValuePair<string, object> savedItem = SettingsManager.GetSelectedOscillator();
+                if (!string.IsNullOrEmpty(savedItem.Key) && selectedItem.Key != savedItem.Key)
                 {
-                    SoundPicker.SelectedItem = selectedstlp;
+                    SoundPicker.SelectedItem = savedItem;
                 }
             }
             // The handler is attached after the selection is restored, so the restore does not
@@ -197,10 +197,10 @@ namespace ObreNo.Controller {
         {
             if (SoundPicker.SelectedItem == null)
                 return;
-            KeyValuePair<string, object> lsp = (KeyValuePair<string, object>)SoundPicker.SelectedItem;
-            SettingsManager.SaveSelectedOscillator(lsp);
+            KeyValuePair<string, object> selectedItem = (KeyValuePair<string, object>)SoundPicker.SelectedItem;
+            SettingsManager.SaveSelectedOscillator(selectedItem);
             // The stored value is parsed from its string form into a wave type.
-            ViewModel.Oscillator = lsp.Value.ToString().WaveTypeParse();
+            ViewModel.Oscillator = selectedItem.Value.ToString().WaveTypeParse();
         }
 
         /// <summary>

@@ -98,10 +98,10 @@ namespace ObreNo.Controller
             };
 
             TimeSignatureItem selectedTimeSignature = null;
-            var taskTimeSignatures = (from d in timeSignatures where d.BeatsPerMeasure == beatsPerMeasure && d.BeatNote == beatNote select d).FirstOrDefault();
-            if (taskTimeSignatures != null)
+            var matchingTimeSignature = (from d in timeSignatures where d.BeatsPerMeasure == beatsPerMeasure && d.BeatNote == beatNote select d).FirstOrDefault();
+            if (matchingTimeSignature != null)
             {
-                selectedTimeSignature = taskTimeSignatures;
+                selectedTimeSignature = matchingTimeSignature;
             }
             else
             {
@@ -160,10 +160,10 @@ namespace ObreNo.Controller
             };
 
             TimeSignatureItem selectedTimeSignature = null;
-            var taskBeatsPerMeasure = (from d in beatsPerMeasureList where d.BeatsPerMeasure == beatsPerMeasure && d.BeatNote == beatNote select d).FirstOrDefault();
-            if (taskBeatsPerMeasure != null)
+            var matchingBeatsPerMeasure = (from d in beatsPerMeasureList where d.BeatsPerMeasure == beatsPerMeasure && d.BeatNote == beatNote select d).FirstOrDefault();
+            if (matchingBeatsPerMeasure != null)
             {
-                selectedTimeSignature = taskBeatsPerMeasure;
+                selectedTimeSignature = matchingBeatsPerMeasure;
             }
             else
             {
@@ -191,10 +191,10 @@ namespace ObreNo.Controller
             };
 
             SubdivisionItem selectedSubdivision = null;
-            var taskSubdivisions = (from d in subdivisionList where d.Subdivisions == subdivisions select d).FirstOrDefault();
-            if (taskSubdivisions != null)
+            var matchingSubdivision = (from d in subdivisionList where d.Subdivisions == subdivisions select d).FirstOrDefault();
+            if (matchingSubdivision != null)
             {
-                selectedSubdivision = taskSubdivisions;
+                selectedSubdivision = matchingSubdivision;
             }
             else
             {

@@ -155,8 +155,8 @@ namespace ObreNo.Common.Data
 		{
 			foreach (DependencyObject dependencyObject in GetVisuals(parent))
 			{
-				var fe = dependencyObject.GetType();
-				if (fe == targetType)
+				var type = dependencyObject.GetType();
+				if (type == targetType)
 				{
 					return dependencyObject;
 				}

@@ -91,7 +91,7 @@ namespace ObreNo.Controller
 
         public object ViewModel
         {
-            get { return (object)GetValue(ViewModelProperty); }
+            get { return GetValue(ViewModelProperty); }
             set { SetValue(ViewModelProperty, value); }
         }
 

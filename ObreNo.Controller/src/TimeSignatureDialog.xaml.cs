@@ -57,7 +57,7 @@ namespace ObreNo.Controller
                 // For example, an 800-pixel height gives a 640-pixel dialog and an offset of 80.
                 m_timeSignatureDialog.Height = actualHeight * 0.8;
                 m_timeSignatureDialog.Width = actualWidth;
-                verticalOffset = (Application.Current.Host.Content.ActualHeight - m_timeSignatureDialog.Height) / 2;
+                verticalOffset = (actualHeight - m_timeSignatureDialog.Height) / 2;
                 horizontalOffset = 0;
                 sb = Resources["SlideUpPortrait"] as Storyboard;
             }

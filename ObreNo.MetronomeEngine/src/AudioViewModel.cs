@@ -220,7 +220,6 @@ namespace ObreNo.MetronomeEngine
             }
         }
 
-        private float m_synthVolume = 1.0f;
         /// <summary>
         /// Exposed on a 0-100 scale but stored on the synth as 0-1, so 75 becomes 0.75. Values
         /// above 100 are capped here, and the synth clamps anything below 0. With no synth, reads
@@ -239,7 +238,6 @@ namespace ObreNo.MetronomeEngine
             {                
                 if (m_synth != null)
                 {
-                    m_synthVolume = m_synth.Volume ;
                     float localValue = value > 100 ? 100 : value;
                     m_synth.Volume = localValue / 100f;                    
                     m_settingValues.VolumeValue = localValue;                    
@@ -368,23 +366,18 @@ namespace ObreNo.MetronomeEngine
                 switch (value)
                 { 
                     case WaveType.Triangle:
-                        m_synth.Oscillator = null;
                         m_synth.Oscillator = MetronomeEngine.Oscillator.Triangle;
                         break;
                      case WaveType.Pulse:
-                         m_synth.Oscillator = null;
                         m_synth.Oscillator = MetronomeEngine.Oscillator.Pulse;
                         break;
                      case WaveType.Square:
-                         m_synth.Oscillator = null;
                         m_synth.Oscillator = MetronomeEngine.Oscillator.Square;
                         break;
                       case WaveType.Sine:
-                          m_synth.Oscillator = null;
                         m_synth.Oscillator = MetronomeEngine.Oscillator.Sine;
                         break;
                        case WaveType.Sawtooth:
-                           m_synth.Oscillator = null;
                         m_synth.Oscillator = MetronomeEngine.Oscillator.Sawtooth;
                         break;
                     default:
@@ -502,7 +495,7 @@ namespace ObreNo.MetronomeEngine
         private void OnBeatNumberChanged(object sender, BeatNumberChangedEventArgs e)
         {
             BeatCount = e.BeatNumber;
-            BeatCountDisplay = GetSubdivisionPattern((int)e.BeatNumber);
+            BeatCountDisplay = GetSubdivisionPattern(e.BeatNumber);
             
             // Releasing first matters because NoteOn ignores a note still marked down, which would
             // drop a repeated note.

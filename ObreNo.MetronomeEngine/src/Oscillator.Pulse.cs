@@ -9,9 +9,7 @@ namespace ObreNo.MetronomeEngine
         /// </summary>
         public static float Pulse(float frequency, float time)
         {
-            float retVal = 0.3f;
-
-            retVal = (float)(0.3 * Math.Sin(2 * Math.PI * frequency * time) + 0.3 * Math.Sin(2 * 2 * Math.PI * frequency * time) + 0.3 * Math.Sin(3 * 2 * Math.PI * frequency * time)
+            float retVal = (float)(0.3 * Math.Sin(2 * Math.PI * frequency * time) + 0.3 * Math.Sin(2 * 2 * Math.PI * frequency * time) + 0.3 * Math.Sin(3 * 2 * Math.PI * frequency * time)
                 + 0.3 * Math.Sin(4 * 2 * Math.PI * frequency * time) + 0.3 * Math.Sin(5 * 2 * Math.PI * frequency * time));
 
             return retVal;

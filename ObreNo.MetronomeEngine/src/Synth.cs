@@ -137,7 +137,7 @@ namespace ObreNo.MetronomeEngine
             }
             set
             {
-                fadeInDuration = (int)value;
+                fadeInDuration = value;
             }
         }
 
@@ -151,7 +151,7 @@ namespace ObreNo.MetronomeEngine
             }
             set
             {
-                this.fadeOutDuration = (int)value;
+                this.fadeOutDuration = value;
             }
         }
 

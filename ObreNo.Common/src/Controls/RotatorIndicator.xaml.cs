@@ -72,7 +72,7 @@ namespace ObreNo.Common.Controls
                 // With 4 beats, beatNumber 3 gives 90 × 2 = 180 degrees. A zero or negative
                 // totalBeats resets the dial to 0.
                 if (totalBeats > 0)
-                    RotateIndicator.Angle = ((double)360 / totalBeats) * (beatNumber - 1);
+                    RotateIndicator.Angle = (360.0 / totalBeats) * (beatNumber - 1);
                 else
                     RotateIndicator.Angle = 0d;
             }

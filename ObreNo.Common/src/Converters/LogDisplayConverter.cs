@@ -22,7 +22,7 @@ namespace ObreNo.Common.Converters
 
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			return Math.Log((double)value); ;
+			return Math.Log((double)value);
 		}
 		#endregion
 	}

@@ -6,7 +6,7 @@ namespace ObreNo.Common
     /// <summary>
     /// This class provides a "simple" dictionary of key value pairs. 
     /// From this dictionary the configuration object contains a 
-    /// number of strongly typesd methods to get the desired resource.
+    /// number of strongly typed methods to get the desired resource.
     /// </summary>
     public class ConfigurationDictionary : Dictionary<string, string>
     {

@@ -70,8 +70,8 @@ namespace ObreNo.Common.Data
                 Guid guidKey = Guid.NewGuid();
 
                 playlistItems.Add(guidKey.ToString(), name);
-                string xml2 = XmlHelper.DictionaryToXml(settings);
-                FileManager.Save(typeof(PlaylistSetting), guidKey, xml2);
+                string settingsXml = XmlHelper.DictionaryToXml(settings);
+                FileManager.Save(typeof(PlaylistSetting), guidKey, settingsXml);
             }
 
             string xml = XmlHelper.DictionaryToXml(playlistItems);
